@@ -348,7 +348,7 @@ namespace ESRI.ArcGIS.JTX.Utilities
             IJTXJob ipJob = ipDatabase.JobManager.GetJob(jobID);
             String jobsPath = ipLocalSetting.JobsPath;
 
-            String filePath = String.Format("{0}\\{1}", jobsPath, ipJob.MXDName);
+            String filePath = Path.Combine(jobsPath, ipJob.MXDName);
 
             FileInfo fi = new FileInfo(filePath);
             if (fi.Exists)
@@ -1395,11 +1395,18 @@ namespace ESRI.ArcGIS.JTX.Utilities
                 File.Copy(strSource, strTarget);
 
                 // now fix permissions to allow users to change them, yes need in both places
-                FileInfo sourceFileInfo = new FileInfo(strSource);
-                FileInfo targetFileInfo = new FileInfo(strTarget);
-                FileSecurity sourceSecurity = sourceFileInfo.GetAccessControl();
-                sourceSecurity.SetAccessRuleProtection(true, true);
-                targetFileInfo.SetAccessControl(sourceSecurity);
+                try
+                {
+                    FileInfo sourceFileInfo = new FileInfo(strSource);
+                    FileInfo targetFileInfo = new FileInfo(strTarget);
+                    FileSecurity sourceSecurity = sourceFileInfo.GetAccessControl();
+                    sourceSecurity.SetAccessRuleProtection(true, true);
+                    targetFileInfo.SetAccessControl(sourceSecurity);
+                }
+                catch (PlatformNotSupportedException)
+                {
+                    // Mono has no file access control lists
+                }
             }
         }
         #endregion

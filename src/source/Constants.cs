@@ -452,6 +452,15 @@ namespace ESRI.ArcGIS.JTX.Utilities
         public static string QUERY_SHORT_TIME_FORMAT = "HH:mm:ss";
         #endregion
 
+        #region Log levels
+        // message types and levels passed to IJTXDatabase.LogMessage; the log level
+        // (GetJTXLogLevel, 3 by default) must reach JTX_LOGLEVEL_DEBUG for debug output
+        public static int JTX_LOGLEVEL_DEBUG = 4;
+        public static int JTX_LOGLEVEL_ERROR = 5;
+        public static int JTX_LOGLEVEL_LOW = 100;
+        public static int JTX_LOGLEVEL_HIGH = 500;
+        #endregion
+
         #region Storage keys
         public static string STORE_MAPS_KEY = "StoreMaps";
         public static string SHARED_FOLDER_KEY = "SharedFolder";
