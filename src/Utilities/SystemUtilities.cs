@@ -210,7 +210,7 @@ namespace ESRI.ArcGIS.JTX.Utilities
             case esriFieldType.esriFieldTypeOID:
               return typeof(System.Int64);
             case esriFieldType.esriFieldTypeSingle:
-              return typeof(System.Int16);
+              return typeof(System.Single);
             case esriFieldType.esriFieldTypeSmallInteger:
               return typeof(System.Int16);
             default:
