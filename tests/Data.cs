@@ -19,6 +19,21 @@ namespace ESRI.ArcGIS.JTX.Utilities.Tests
             return pProps;
         }
 
+        public static string TempFolder()
+        {
+            string strPath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "jtx-" + Guid.NewGuid().ToString("N"));
+            System.IO.Directory.CreateDirectory(strPath);
+            return strPath;
+        }
+
+        // sets an environment variable; disposing gives it back its value
+        public static IDisposable Environment(string strName, string strValue)
+        {
+            string strOld = System.Environment.GetEnvironmentVariable(strName);
+            System.Environment.SetEnvironmentVariable(strName, strValue);
+            return new Removal(() => System.Environment.SetEnvironmentVariable(strName, strOld));
+        }
+
         // sets the values of a key under HKEY_LOCAL_MACHINE or HKEY_CURRENT_USER; disposing removes the key
         public static IDisposable RegistryKey(RegistryKey root, string strKey, params object[] nameValues)
         {
