@@ -105,8 +105,9 @@ namespace ESRI.ArcGIS.JTX.Utilities.Tests
                 Assert.Equal(m_strFolder, JTXUtilities.GetJTXInstallDirectory());
                 Assert.Equal(Path.Combine(m_strFolder, "conn"), JTXUtilities.GetJTXConnectionDirectory());
                 Assert.True(Directory.Exists(Path.Combine(m_strFolder, "conn")));
-                Assert.Equal(strJobs, JTXUtilities.GetJTXPackagesDirectory());
+                Assert.Equal(strJobs, JTXUtilities.GetJTXJobsDirectory());
                 Assert.True(Directory.Exists(strJobs));
+                Assert.Equal(strJobs, JTXUtilities.GetJTXPackagesDirectory());
 
                 Registry.LocalMachine.OpenSubKey(Constants.LOCALMACHINE_JTX_KEY, true).SetValue("PackagesPath", m_strFolder + "/packages");
                 Assert.Equal(m_strFolder + "/packages", JTXUtilities.GetJTXPackagesDirectory());

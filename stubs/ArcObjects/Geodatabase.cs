@@ -10,7 +10,6 @@ namespace ESRI.ArcGIS.Geodatabase
 {
     public enum esriWorkspaceType
     {
-        esriFileSystemWorkspace,
         esriLocalDatabaseWorkspace,
         esriRemoteDatabaseWorkspace
     }
@@ -48,7 +47,6 @@ namespace ESRI.ArcGIS.Geodatabase
         esriFieldTypeDate,
         esriFieldTypeOID,
         esriFieldTypeGeometry,
-        esriFieldTypeBlob,
         esriFieldTypeGUID,
         esriFieldTypeGlobalID
     }
@@ -122,7 +120,6 @@ namespace ESRI.ArcGIS.Geodatabase
     public interface IEnumDataset
     {
         IDataset Next();
-        void Reset();
     }
 
     public interface ITopology

@@ -4,7 +4,6 @@ namespace ESRI.ArcGIS.Version
 {
     public enum ProductCode
     {
-        Engine,
         Desktop,
         Server,
         EngineOrDesktop

@@ -82,14 +82,12 @@ namespace ESRI.ArcGIS.esriSystem
 
     public interface IExtension
     {
-        string Name { get; }
     }
 
     public enum esriExtensionState
     {
         esriESEnabled = 1,
-        esriESDisabled = 2,
-        esriESUnavailable = 4
+        esriESDisabled = 2
     }
 
     public interface IExtensionConfig

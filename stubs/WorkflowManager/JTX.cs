@@ -41,7 +41,6 @@ namespace ESRI.ArcGIS.JTX
 
     public interface IJTXActivityType
     {
-        string Name { get; }
     }
 
     public interface IJTXConfiguration
@@ -73,7 +72,7 @@ namespace ESRI.ArcGIS.JTX
     {
         string MXDName { get; }
         void RetrieveMXD(string strPath);
-        int AddAttachment(string strPath, jtxFileStorageType eStorage, string strDescription);
+        void AddAttachment(string strPath, jtxFileStorageType eStorage, string strDescription);
         void LogJobAction(IJTXActivityType pActivityType, IPropertySet pProperties, string strComment);
     }
 
@@ -150,7 +149,7 @@ namespace ESRI.ArcGIS.JTX
 
     public class JTXHistoryEntry
     {
-        public IJTXActivityType ActivityType { get; set; }
+        public JTXActivityType ActivityType { get; set; }
         public IPropertySet Properties { get; set; }
         public string Comment { get; set; }
     }
@@ -181,7 +180,7 @@ namespace ESRI.ArcGIS.JTX
         }
 
         // an attachment kept in the repository keeps the file's bytes, a link keeps only its path
-        public int AddAttachment(string strPath, jtxFileStorageType eStorage, string strDescription)
+        public void AddAttachment(string strPath, jtxFileStorageType eStorage, string strDescription)
         {
             Attachments.Add(new JTXAttachment
             {
@@ -190,12 +189,11 @@ namespace ESRI.ArcGIS.JTX
                 Description = strDescription,
                 Data = eStorage == jtxFileStorageType.jtxStoreInDB ? File.ReadAllBytes(strPath) : null
             });
-            return Attachments.Count;
         }
 
         public void LogJobAction(IJTXActivityType pActivityType, IPropertySet pProperties, string strComment)
         {
-            History.Add(new JTXHistoryEntry { ActivityType = pActivityType, Properties = pProperties, Comment = strComment });
+            History.Add(new JTXHistoryEntry { ActivityType = (JTXActivityType)pActivityType, Properties = pProperties, Comment = strComment });
         }
     }
 
@@ -208,7 +206,7 @@ namespace ESRI.ArcGIS.JTX
         public JTXDatabase(string strJobsPath)
         {
             JobsPath = strJobsPath;
-            ActivityTypes = new List<IJTXActivityType>();
+            ActivityTypes = new List<JTXActivityType>();
             NotificationTypes = new List<IJTXNotificationType>();
             Jobs = new List<JTXJob>();
             Sent = new List<JTXNotification>();
@@ -216,7 +214,7 @@ namespace ESRI.ArcGIS.JTX
         }
 
         public string JobsPath { get; private set; }
-        public List<IJTXActivityType> ActivityTypes { get; private set; }
+        public List<JTXActivityType> ActivityTypes { get; private set; }
         public List<IJTXNotificationType> NotificationTypes { get; private set; }
         public List<JTXJob> Jobs { get; private set; }
         public List<JTXNotification> Sent { get; private set; }
