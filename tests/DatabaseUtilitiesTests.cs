@@ -36,12 +36,12 @@ namespace ESRI.ArcGIS.JTX.Utilities.Tests
         [Fact]
         public void WidensAStringFieldKeepingItsValues()
         {
-            Table table = JobsTable("open", "closed");
+            Table table = JobsTable("open", DBNull.Value, "closed");
 
             Assert.True(JTXUtilities.UpgradeTableField(null, table, new Field("status", esriFieldType.esriFieldTypeString, 50), table.get_Field(1), false));
 
             Assert.Equal(50, table.get_Field(table.FindField("STATUS")).Length);
-            Assert.Equal(new object[] { "open", "closed" }, Values(table, "STATUS"));
+            Assert.Equal(new object[] { "open", DBNull.Value, "closed" }, Values(table, "STATUS"));
         }
 
         [Fact]
@@ -58,9 +58,10 @@ namespace ESRI.ArcGIS.JTX.Utilities.Tests
         [Fact]
         public void AFailedWideningThrowsWhenErrorsAreNotReported()
         {
-            Table table = JobsTable("open", DBNull.Value);
-            Assert.ThrowsAny<InvalidCastException>(() =>
-                JTXUtilities.UpgradeTableField(null, table, new Field("STATUS", esriFieldType.esriFieldTypeString, 50), table.get_Field(1), false));
+            Table table = new Table("JTX_JOBS");
+            table.Insert();
+            Assert.ThrowsAny<ArgumentOutOfRangeException>(() =>
+                JTXUtilities.UpgradeTableField(null, table, new Field("STATUS", esriFieldType.esriFieldTypeString, 50), new Field("STATUS", esriFieldType.esriFieldTypeString, 10), false));
         }
 
         [Fact]
@@ -112,6 +113,7 @@ namespace ESRI.ArcGIS.JTX.Utilities.Tests
             foreach (Workspace ws in new[] { oracle, db2, informix, sqlServer, postgres })
             {
                 Assert.Equal(dt, JTXUtilities.GenerateDateString(ws, JTXUtilities.GenerateDBMSDate(ws, dt), true));
+                Assert.Equal(dt, JTXUtilities.GenerateDateString(ws, JTXUtilities.GenerateDBMSDate(ws, dt), false));
             }
             Assert.Equal(dt, JTXUtilities.GenerateDateString(oracle, "'03-04-2024 13:05:09'", false));
             Assert.Equal(dt.ToString(), JTXUtilities.GenerateDBMSDate(null, dt));

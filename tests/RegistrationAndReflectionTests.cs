@@ -1,7 +1,9 @@
 using System;
 using System.ComponentModel;
+using System.Diagnostics;
 using System.Drawing;
 using System.IO;
+using System.Runtime.InteropServices;
 using Microsoft.Win32;
 using ESRI.ArcGIS.SystemUI;
 using Xunit;
@@ -17,6 +19,10 @@ namespace ESRI.ArcGIS.JTX.Utilities.Tests
     {
         private const string CLSID = @"CLSID\{6D3C1A2B-0E4F-4A5B-8C7D-9E0F1A2B3C4D}";
         private static readonly string s_strThisFile = typeof(ZoomToJobCommand).Assembly.Location;
+        private const uint GR_USEROBJECTS = 1;
+
+        [DllImport("user32.dll")]
+        private static extern uint GetGuiResources(IntPtr hProcess, uint uiFlags);
 
         [Fact]
         public void RegistersAndUnregistersJTXComponents()
@@ -101,10 +107,12 @@ namespace ESRI.ArcGIS.JTX.Utilities.Tests
             SystemUtilities.OpenFileUsingOpenWithDialog(s_strThisFile);
             Assert.Throws<Win32Exception>(() => SystemUtilities.OpenFileUsingOpenWithDialog(null));
 
+            uint nIconsBefore = GetGuiResources(Process.GetCurrentProcess().Handle, GR_USEROBJECTS);
             using (Bitmap icon = SystemUtilities.LoadFileIcon(s_strThisFile))
             {
                 Assert.Equal(new Size(32, 32), icon.Size);
             }
+            Assert.Equal(nIconsBefore, GetGuiResources(Process.GetCurrentProcess().Handle, GR_USEROBJECTS));
         }
     }
 }

@@ -123,7 +123,7 @@ namespace ESRI.ArcGIS.JTX.Utilities
 
             // Register the class object as a member of the component category
             RegistryKey regKey = Registry.ClassesRoot;
-            regKey.CreateSubKey(strRegKey.Substring(18) + @"\Implemented Categories\" + JTXUtilities.GetJTXCATIDString(CATIDType));
+            regKey.CreateSubKey(strRegKey.Substring(18) + @"\Implemented Categories\" + JTXUtilities.GetJTXCATIDString(CATIDType)).Close();
         }
 
 
@@ -188,9 +188,10 @@ namespace ESRI.ArcGIS.JTX.Utilities
         {
             try
             {
-                RegistryKey jtxKey = Registry.LocalMachine.OpenSubKey(Constants.LOCALMACHINE_JTX_KEY);
-
-                return (string)jtxKey.GetValue(Constants.INSTALLDIR_KEY);
+                using (RegistryKey jtxKey = Registry.LocalMachine.OpenSubKey(Constants.LOCALMACHINE_JTX_KEY))
+                {
+                    return (string)jtxKey.GetValue(Constants.INSTALLDIR_KEY);
+                }
             }
             catch (System.Exception)
             {
@@ -259,6 +260,7 @@ namespace ESRI.ArcGIS.JTX.Utilities
                 RegistryKey jtxKey = Registry.LocalMachine.OpenSubKey(Constants.LOCALMACHINE_JTX_KEY);
                 string strConnPath = System.Environment.ExpandEnvironmentVariables(
                     (string)jtxKey.GetValue(Constants.CONNPATH_KEY));
+                jtxKey.Close();
                 if (!System.IO.Directory.Exists(strConnPath))
                 {
                     Directory.CreateDirectory(strConnPath);
@@ -283,6 +285,7 @@ namespace ESRI.ArcGIS.JTX.Utilities
                 RegistryKey jtxKey = Registry.LocalMachine.OpenSubKey(Constants.LOCALMACHINE_JTX_KEY);
                 string strJobsPath = System.Environment.ExpandEnvironmentVariables(
                     (string)jtxKey.GetValue(Constants.JOBSPATH_KEY));
+                jtxKey.Close();
                 if (!System.IO.Directory.Exists(strJobsPath))
                 {
                     Directory.CreateDirectory(strJobsPath);
@@ -305,6 +308,7 @@ namespace ESRI.ArcGIS.JTX.Utilities
             {
                 RegistryKey jtxKey = Registry.LocalMachine.OpenSubKey(Constants.LOCALMACHINE_JTX_KEY);
                 object value = jtxKey.GetValue(Constants.PACKAGESPATH_KEY);
+                jtxKey.Close();
                 if (value == null)
                 {
                     return GetJTXJobsDirectory();
@@ -722,7 +726,7 @@ namespace ESRI.ArcGIS.JTX.Utilities
             }
             else
             {
-                theDate = strDBMSDateTime.Substring(1, 19);
+                theDate = strDBMSDateTime.Substring(strDBMSDateTime.IndexOf('\'') + 1, 19);
             }
 
             try
@@ -758,6 +762,7 @@ namespace ESRI.ArcGIS.JTX.Utilities
             {
                 //If the registry entry doesn't exist, default is False
                 string strShowCustomize = (string)jtxKey.GetValue(Constants.SHOW_INFRACUSTOMIZE_KEY);
+                jtxKey.Close();
                 if (!String.IsNullOrEmpty(strShowCustomize) && strShowCustomize.Equals("Yes",StringComparison.OrdinalIgnoreCase))
                 {
                     bReturn = true;
@@ -801,14 +806,14 @@ namespace ESRI.ArcGIS.JTX.Utilities
                     //for each row get the field value
                     ICursor ipCursor = ipTable.Search(ipQFilter, false);
                     //row data to track.
-                    Dictionary<int, string> jobValues = new Dictionary<int, string>();
+                    Dictionary<int, object> jobValues = new Dictionary<int, object>();
                     IRow ipRow = null;
                     int oid;
-                    string strValue;
+                    object strValue;
                     while ((ipRow = ipCursor.NextRow()) != null)
                     {
                         oid = ipRow.OID;
-                        strValue = (string)ipRow.get_Value(ipCursor.FindField(ipExpectedField.Name));
+                        strValue = ipRow.get_Value(ipCursor.FindField(ipExpectedField.Name));
                         jobValues.Add(oid, strValue);
                     }
                     //Delete the old field.
@@ -1121,9 +1126,10 @@ namespace ESRI.ArcGIS.JTX.Utilities
         {
             try
             {
-                RegistryKey jtxKey = Registry.LocalMachine.OpenSubKey(Constants.LOCALMACHINE_JTX_KEY);
-
-                return (int)jtxKey.GetValue(Constants.LOGLEVEL_KEY);
+                using (RegistryKey jtxKey = Registry.LocalMachine.OpenSubKey(Constants.LOCALMACHINE_JTX_KEY))
+                {
+                    return (int)jtxKey.GetValue(Constants.LOGLEVEL_KEY);
+                }
             }
             catch (System.Exception)
             {

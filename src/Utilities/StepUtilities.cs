@@ -18,7 +18,7 @@ namespace ESRI.ArcGIS.JTX.Utilities
   public static class StepUtilities
   {
     // This regex is used to glean names and values (if they exist) from a parameter string.
-    private static readonly string m_argRegexPattern = @"^/(\w+)((:""{0,1}(.*)""{0,1}){0,1})$";
+    private static readonly string m_argRegexPattern = @"^/(\w+)((:""{0,1}(.*?)""{0,1}){0,1})$";
 
     // gets the requested arg name.  This function is density agnostic.
     // note that argName is not case sensitive!

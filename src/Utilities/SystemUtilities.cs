@@ -50,7 +50,7 @@ namespace ESRI.ArcGIS.JTX.Utilities
             public string szTypeName;
         }
         //Performs an action on a file or folder shell. Similar to double-clicking a file.
-        [DllImport("shell32.dll", SetLastError = true)]
+        [DllImport("shell32.dll", SetLastError = true, CharSet = CharSet.Auto)]
         public static extern bool ShellExecuteEx(ref ShellExecuteInfo lpExecInfo);
 
 
@@ -64,6 +64,9 @@ namespace ESRI.ArcGIS.JTX.Utilities
             //Retrieves information about an object in the file system, such as a file, folder, directory, or drive root.
             [DllImport("shell32.dll", CharSet = CharSet.Auto)]
             public static extern IntPtr SHGetFileInfo(string pszPath, uint dwFileAttributes, ref SHFILEINFO psfi, uint cbSizeFileInfo, uint uFlags);
+
+            [DllImport("user32.dll")]
+            public static extern bool DestroyIcon(IntPtr hIcon);
         }
 
         //Shows dialog suggesting programs that can open the file based on
@@ -127,7 +130,9 @@ namespace ESRI.ArcGIS.JTX.Utilities
             Win32.SHGFI_USEFILEATTRIBUTES | Win32.SHGFI_ICON |
             Win32.SHGFI_LARGEICON);
 
-            return System.Drawing.Bitmap.FromHicon(shinfo.hIcon);
+            System.Drawing.Bitmap pBitmap = System.Drawing.Bitmap.FromHicon(shinfo.hIcon);
+            Win32.DestroyIcon(shinfo.hIcon);
+            return pBitmap;
         }
 
         /// <summary>
@@ -300,6 +305,7 @@ namespace ESRI.ArcGIS.JTX.Utilities
           }
           else
           {
+            HKCUval.Close();
             throw new Exception(String.Format(Properties.Resources.UnableToFindEnvVar, envvar));
           }
         }

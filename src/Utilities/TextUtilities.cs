@@ -151,7 +151,7 @@ namespace ESRI.ArcGIS.JTX.Utilities
       string strTemp = strQuotes;
       if (strTemp.Substring(0, 1) == "\"")
         strTemp = strTemp.Substring(1);
-      if (strTemp.Substring(strTemp.Length - 1, 1) == "\"")
+      if (strTemp.EndsWith("\""))
         strTemp = strTemp.Substring(0, strTemp.Length - 1);
       return strTemp;
     }

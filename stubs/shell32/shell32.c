@@ -1,9 +1,11 @@
-/* Stand-in for the two Windows shell (shell32.dll) functions that SystemUtilities calls; the Windows
- * shell is not on these machines. Built into libshell32.so beside the assemblies, where Mono finds it
- * for DllImport("shell32.dll").
+/* Stand-in for the two Windows shell (shell32.dll) functions and the user32.dll function that
+ * SystemUtilities calls; the Windows shell is not on these machines. Built into libshell32.so beside
+ * the assemblies, where Mono finds it for DllImport("shell32.dll"), and linked as libuser32.so for
+ * DllImport("user32.dll").
  *
  * ShellExecuteEx accepts a request that names a file and reports success.
- * SHGetFileInfo gives a blank 32x32 icon in hIcon: on Mono an icon handle is a libgdiplus bitmap. */
+ * SHGetFileInfo gives a blank 32x32 icon in hIcon: on Mono an icon handle is a libgdiplus bitmap.
+ * DestroyIcon frees such an icon; GetGuiResources counts the icons not yet destroyed, as USER objects. */
 #include <stddef.h>
 #include <stdint.h>
 
@@ -17,6 +19,10 @@ typedef struct
 
 extern int GdiplusStartup(uintptr_t *token, const GdiplusStartupInput *input, void *output);
 extern int GdipCreateBitmapFromScan0(int width, int height, int stride, int format, void *scan0, void **bitmap);
+extern int GdipDisposeImage(void *image);
+
+#define GR_USEROBJECTS 1
+static uint32_t icons;
 
 #define PixelFormat32bppARGB 0x26200A
 
@@ -47,5 +53,19 @@ void *SHGetFileInfo(const void *path, uint32_t attributes, void **info, uint32_t
     if (GdipCreateBitmapFromScan0(32, 32, 0, PixelFormat32bppARGB, NULL, &bitmap) != 0)
         return NULL;
     info[0] = bitmap;
+    icons++;
     return (void *)1;
+}
+
+int DestroyIcon(void *icon)
+{
+    if (icon == NULL || GdipDisposeImage(icon) != 0)
+        return 0;
+    icons--;
+    return 1;
+}
+
+uint32_t GetGuiResources(void *process, uint32_t flags)
+{
+    return flags == GR_USEROBJECTS ? icons : 0;
 }

@@ -45,6 +45,7 @@ namespace ESRI.ArcGIS.JTX.Utilities
                     {
                         RegistryKey key = Registry.LocalMachine.OpenSubKey(ESRI.ArcGIS.JTX.Utilities.Properties.Resources.RegTAMInstall);
                         m_tamExists = Directory.Exists((string)key.GetValue("InstallDir"));
+                        key.Close();
                     }
                     catch (Exception ex)
                     {
@@ -73,6 +74,7 @@ namespace ESRI.ArcGIS.JTX.Utilities
                     {
                         RegistryKey key = Registry.LocalMachine.OpenSubKey(ESRI.ArcGIS.JTX.Utilities.Properties.Resources.RegTAMInstall);
                         m_isDesigner = ((string)key.GetValue("ProductType") == TAMDesignerProductType) ? true : false;
+                        key.Close();
                     }
                     catch (Exception ex)
                     {

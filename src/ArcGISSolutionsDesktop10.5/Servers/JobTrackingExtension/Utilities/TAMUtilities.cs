@@ -14,8 +14,10 @@ namespace ESRI.ArcGIS.JTX.Utilities
 
         public static string GetTAMInstallPath()
         {
-            RegistryKey key = Registry.LocalMachine.OpenSubKey(ESRI.ArcGIS.JTX.Utilities.Properties.Resources.RegTAMInstall);
-            return key.GetValue("InstallDir").ToString().Replace("\\\\", "\\");
+            using (RegistryKey key = Registry.LocalMachine.OpenSubKey(ESRI.ArcGIS.JTX.Utilities.Properties.Resources.RegTAMInstall))
+            {
+                return key.GetValue("InstallDir").ToString().Replace("\\\\", "\\");
+            }
         }
 
         public static string GetTAMBinPath()
@@ -168,22 +170,27 @@ namespace ESRI.ArcGIS.JTX.Utilities
             string tmpPath = Path.Combine(dir, friendlyName);
             System.IO.File.AppendAllText(tmpPath, currentHistory);
 
-            // Add as attachment to job
-            pJob.AddAttachment(tmpPath, jtxFileStorageType.jtxStoreInDB, "Embedded");
-
-            // Query for a job action
-            IJTXActivityType pActType = pJTXConfig.GetActivityType("AddAttachment");
-            IPropertySet pProperties = new PropertySetClass();
-            pProperties.SetProperty("[ATTACHMENT]", "TAM History");
-            if (pActType != null)
+            try
             {
-                pJob.LogJobAction(pActType, pProperties, friendlyName);
+                // Add as attachment to job
+                pJob.AddAttachment(tmpPath, jtxFileStorageType.jtxStoreInDB, "Embedded");
+
+                // Query for a job action
+                IJTXActivityType pActType = pJTXConfig.GetActivityType("AddAttachment");
+                IPropertySet pProperties = new PropertySetClass();
+                pProperties.SetProperty("[ATTACHMENT]", "TAM History");
+                if (pActType != null)
+                {
+                    pJob.LogJobAction(pActType, pProperties, friendlyName);
+                }
             }
-
-            // remove temp file
-            if (System.IO.File.Exists(tmpPath))
+            finally
             {
-                System.IO.File.Delete(tmpPath);
+                // remove temp file
+                if (System.IO.File.Exists(tmpPath))
+                {
+                    System.IO.File.Delete(tmpPath);
+                }
             }
         }
 
