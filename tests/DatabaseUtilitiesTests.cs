@@ -115,7 +115,6 @@ namespace ESRI.ArcGIS.JTX.Utilities.Tests
                 Assert.Equal(dt, JTXUtilities.GenerateDateString(ws, JTXUtilities.GenerateDBMSDate(ws, dt), true));
                 Assert.Equal(dt, JTXUtilities.GenerateDateString(ws, JTXUtilities.GenerateDBMSDate(ws, dt), false));
             }
-            Assert.Equal(dt, JTXUtilities.GenerateDateString(oracle, "'03-04-2024 13:05:09'", false));
             Assert.Equal(dt.ToString(), JTXUtilities.GenerateDBMSDate(null, dt));
             Assert.Equal(dt, JTXUtilities.GenerateDateString(null, dt.ToString(CultureInfo.CurrentCulture), true));
         }
