@@ -24,7 +24,6 @@ using ESRI.ArcGIS.Server;
 using ESRI.ArcGIS.Version;
 using ESRI.ArcGIS.ADF.CATIDs;
 using ESRI.ArcGIS.JTX;
-using ESRI.ArcGIS.JTX.Utilities;
 using ESRI.ArcGIS.JTX.Utilities.Properties;
 
 namespace ESRI.ArcGIS.JTX.Utilities
@@ -216,7 +215,7 @@ namespace ESRI.ArcGIS.JTX.Utilities
 
                 string jtxInstallDirectory = JTXUtilities.GetJTXInstallDirectory();
                 string ConfFile;
-                ConfFile = Path.Combine(Path.Combine(Path.Combine(jtxInstallDirectory, "config", culture), "jtxuiconfig.xml"));
+                ConfFile = Path.Combine(Path.Combine(jtxInstallDirectory, "config", culture), "jtxuiconfig.xml");
                 try
                 {
                     if (File.Exists(ConfFile))
@@ -229,7 +228,7 @@ namespace ESRI.ArcGIS.JTX.Utilities
                         if (culture.Contains("-"))//if culture was something like es-mx then maybe the config was last saved with es-ES (by the native speaker of es-mx)
                         {
                             strNewCulture = culture.Substring(0, culture.IndexOf("-"));
-                            ConfFile = Path.Combine(Path.Combine(Path.Combine(jtxInstallDirectory, "config", strNewCulture), "jtxuiconfig.xml"));
+                            ConfFile = Path.Combine(Path.Combine(jtxInstallDirectory, "config", strNewCulture), "jtxuiconfig.xml");
                             if (File.Exists(ConfFile))
                             {
                                 return ConfFile;
@@ -520,12 +519,12 @@ namespace ESRI.ArcGIS.JTX.Utilities
                 return;
             }
 
-            int length = pTextReader.Read();
+            int nextChar = pTextReader.Read();
             Char Input;
 
-            while(((int)length) != (-1))
+            while(nextChar != -1)
             {
-                Input = ((Char)length);
+                Input = (Char)nextChar;
                 switch(Input)
                 {
                     //Illegal values
@@ -618,7 +617,7 @@ namespace ESRI.ArcGIS.JTX.Utilities
                         break;
                 }
 
-                length = pTextReader.Read();
+                nextChar = pTextReader.Read();
             }
         }
         #endregion
@@ -731,11 +730,11 @@ namespace ESRI.ArcGIS.JTX.Utilities
 
             try
             {
-                DateTimeFormatInfo dtFormatPargs = new DateTimeFormatInfo();
-                dtFormatPargs.ShortDatePattern = Constants.QUERY_SHORT_DATE_FORMAT;
-                dtFormatPargs.ShortTimePattern = Constants.QUERY_SHORT_TIME_FORMAT;
+                DateTimeFormatInfo dtFormatInfo = new DateTimeFormatInfo();
+                dtFormatInfo.ShortDatePattern = Constants.QUERY_SHORT_DATE_FORMAT;
+                dtFormatInfo.ShortTimePattern = Constants.QUERY_SHORT_TIME_FORMAT;
 
-                DateTime dtReturn = DateTime.Parse(theDate, dtFormatPargs);
+                DateTime dtReturn = DateTime.Parse(theDate, dtFormatInfo);
 
                 return dtReturn;
             }
@@ -809,12 +808,12 @@ namespace ESRI.ArcGIS.JTX.Utilities
                     Dictionary<int, object> jobValues = new Dictionary<int, object>();
                     IRow ipRow = null;
                     int oid;
-                    object strValue;
+                    object value;
                     while ((ipRow = ipCursor.NextRow()) != null)
                     {
                         oid = ipRow.OID;
-                        strValue = ipRow.get_Value(ipCursor.FindField(ipExpectedField.Name));
-                        jobValues.Add(oid, strValue);
+                        value = ipRow.get_Value(ipCursor.FindField(ipExpectedField.Name));
+                        jobValues.Add(oid, value);
                     }
                     //Delete the old field.
                     ipTable.DeleteField(ipExistingField);
@@ -832,8 +831,8 @@ namespace ESRI.ArcGIS.JTX.Utilities
                     while ((ipRow = ipCursor.NextRow()) != null)
                     {
                         oid = ipRow.OID;
-                        strValue = jobValues[oid];
-                        ipRow.set_Value(ipCursor.FindField(ipExpectedField.Name), strValue);
+                        value = jobValues[oid];
+                        ipRow.set_Value(ipCursor.FindField(ipExpectedField.Name), value);
                         ipRow.Store();
                     }
                 }
@@ -866,7 +865,7 @@ namespace ESRI.ArcGIS.JTX.Utilities
         {
             IFields ipFields = ipTable.Fields;
             int nCount = ipExpectedFields.FieldCount;
-            for (System.Int32 i = 0; i < nCount; i++)
+            for (int i = 0; i < nCount; i++)
             {
                 IField ipField = ipExpectedFields.get_Field(i);
                 int nFindField = ipTable.FindField(ipField.Name);
@@ -1103,7 +1102,6 @@ namespace ESRI.ArcGIS.JTX.Utilities
                         using (RegistryKey regKey = Registry.CurrentUser.OpenSubKey(Resources.RegExtensions, true))
                         {
                             regKey.SetValue(strCLSID, state == esriExtensionState.esriESEnabled ? 1 : 2);
-                            regKey.Close();
                         }
                     }
                     catch
@@ -1176,7 +1174,7 @@ namespace ESRI.ArcGIS.JTX.Utilities
             {
                 if (pDB != null)
                 {
-                    pDB.LogMessage(5, 500, "Could not store last used connection properties to the registry: " + ex.Message);
+                    pDB.LogMessage(Constants.JTX_LOGLEVEL_ERROR, Constants.JTX_LOGLEVEL_HIGH, "Could not store last used connection properties to the registry: " + ex.Message);
                 }
             }
             finally
@@ -1233,7 +1231,7 @@ namespace ESRI.ArcGIS.JTX.Utilities
 
                 if (pDB != null)
                 {
-                    pDB.LogMessage(5, 500, "Could not retrieve last used connection properties from the registry: " + ex.Message);
+                    pDB.LogMessage(Constants.JTX_LOGLEVEL_ERROR, Constants.JTX_LOGLEVEL_HIGH, "Could not retrieve last used connection properties from the registry: " + ex.Message);
                 }
             }
             finally
