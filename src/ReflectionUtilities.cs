@@ -25,10 +25,8 @@ namespace ESRI.ArcGIS.JTX.Utilities
         {
             RestoreWorkingDir();
 
-            System.Reflection.Assembly assm = System.Reflection.Assembly.LoadFrom(strAssemblyFilePath);            
-            object objAssembly = assm.CreateInstance(strFullTypeName, true);      
-
-            return objAssembly; 
+            Assembly assm = Assembly.LoadFrom(strAssemblyFilePath);
+            return assm.CreateInstance(strFullTypeName, true);
         }
 
         public static object LoadAssemblyFromGAC(string strAssemblyName, string strFullTypeName)
@@ -46,7 +44,7 @@ namespace ESRI.ArcGIS.JTX.Utilities
                 if (File.Exists(assemblyPath))
                 {
                     Assembly.LoadFile(assemblyPath);
-                    return true; ;
+                    return true;
                 }
                 return false;
             }

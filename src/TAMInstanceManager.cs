@@ -1,4 +1,3 @@
-using ESRI.ArcGIS.JTX.Utilities;
 using Microsoft.Win32;
 using System;
 using System.Collections.Generic;
@@ -73,7 +72,7 @@ namespace ESRI.ArcGIS.JTX.Utilities
                     try
                     {
                         RegistryKey key = Registry.LocalMachine.OpenSubKey(ESRI.ArcGIS.JTX.Utilities.Properties.Resources.RegTAMInstall);
-                        m_isDesigner = ((string)key.GetValue("ProductType") == TAMDesignerProductType) ? true : false;
+                        m_isDesigner = (string)key.GetValue("ProductType") == TAMDesignerProductType;
                         key.Close();
                     }
                     catch (Exception ex)

@@ -102,12 +102,11 @@ namespace ESRI.ArcGIS.JTX.Utilities
         // the user is looking for.
         if (strOutArgName.ToUpper() == strArgName.ToUpper())
         {
-            string tempStr = strOutArgValue;
-            int nIndex = tempStr.IndexOf(':');
+            int nIndex = strOutArgValue.IndexOf(':');
             if (nIndex >= 0)
             {
-                string strFCName = TextUtilities.StripQuotes(tempStr.Substring(0, nIndex));
-                string strRawValue = TextUtilities.StripQuotes(tempStr.Substring(nIndex + 1));
+                string strFCName = TextUtilities.StripQuotes(strOutArgValue.Substring(0, nIndex));
+                string strRawValue = TextUtilities.StripQuotes(strOutArgValue.Substring(nIndex + 1));
                 strArgValueNamesList.Add(strFCName);
                 strArgValueValuesList.Add(strRawValue);
             }

@@ -182,7 +182,7 @@ namespace ESRI.ArcGIS.JTX.Utilities
                     case esriFieldType.esriFieldTypeGUID:
                         Guid guid = new Guid(strText);
                         if (strText == guid.ToString("B").ToUpper())
-                          retVal = (string)strText;
+                          retVal = strText;
                         else
                           return false;
                         break;
